@@ -51,6 +51,7 @@ public class HttpTests
     {
         using var response = await Http.GetAsync<HttpResponseMessage>(Url + "missing", HttpCompletionOption.ResponseContentRead);
         Assert.Equal(HttpStatusCode.NotFound, response.StatusCode);
+        // ResponseContentRead buffers the body.
         Assert.True((await response.Content.ReadAsStreamAsync()).CanSeek);
         await Assert.ThrowsAsync<HttpRequestException>(() => Http.GetAsync<string>(Url + "missing"));
     }
