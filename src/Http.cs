@@ -7,9 +7,11 @@ namespace ObdaRo;
 
 public static class Http
 {
+    static readonly HttpClient httpClient = new();
+
     public async static Task<T> GetAsync<T>(string requestUri, HttpCompletionOption httpCompletionOption = HttpCompletionOption.ResponseHeadersRead)
     {
-        return await GetAsync<T>(requestUri, new HttpClient(), httpCompletionOption);
+        return await GetAsync<T>(requestUri, httpClient, httpCompletionOption);
     }
 
     public static async Task<T> GetAsync<T>(string requestUri, HttpClient httpClient, HttpCompletionOption httpCompletionOption = HttpCompletionOption.ResponseHeadersRead)
